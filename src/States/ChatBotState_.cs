@@ -5,7 +5,6 @@ using Common;
 using Common.Managers;
 using Common.Managers.States;
 using TMPro;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// One chat line kept for replay; player is true when the player sent it.

@@ -59,6 +59,7 @@ namespace Common.Managers
             bodyOutfitIndex = choosedBoyfriendIndex;
             shortsOutfitIndex = choosedBoyfriendIndex;
             shoeOutfitIndex = choosedBoyfriendIndex;
+            choosed = true;
         }
 
         public void ResetProgress()

@@ -81,14 +81,22 @@ namespace Common.Managers
 
             decreaseTimer = modelManager.datingSettings.GetLoveDecreasePerTime();
 
+            // Settings are read before the offline decay, so a cold start decays with the same
+            // values as a resume.
+            for (int i = 0; i < 4; i++)
+            {
+                loveMax[i] = modelManager.datingSettings.GetLoveLevelLimit(i);
+
+                decreasePerMin[i] = modelManager.datingSettings.GetLoveDecreasePerLevel(i);
+            }
+
             // Counts whole decay intervals since the last save, e.g. 250 s away with a 60 s
             // interval gives 4.
             lastTimeMinutes = Mathf.FloorToInt((currentTimeStamp - lastTimeStamp) / decreaseTimer);
 
             if (loveProgress > 0 && lastTimeMinutes > 0)
             {
-                // The decay value is negative, so this subtracts love; it runs before loveMax and
-                // decreasePerMin are loaded from settings, so the inspector values apply.
+                // The decay value is negative, so this subtracts love.
                 loveProgress += decreasePerMin[level] * lastTimeMinutes;
             }
             if (loveProgress < 0)
@@ -97,15 +105,6 @@ namespace Common.Managers
             }
 
             CheckHomeProgress();
-
-            // Settings are read after offline decay, so the first decay uses the serialized
-            // values.
-            for (int i = 0; i < 4; i++)
-            {
-                loveMax[i] = modelManager.datingSettings.GetLoveLevelLimit(i);
-
-                decreasePerMin[i] = modelManager.datingSettings.GetLoveDecreasePerLevel(i);
-            }
         }
 
         void Update()

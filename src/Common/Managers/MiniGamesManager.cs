@@ -307,13 +307,15 @@ namespace Common.Managers {
         }
 
         void UpdateTextsFromString(string input) {
-            // Expects one key, a tab and a value per line; a line with no tab or a repeated key
-            // throws here.
+            // Expects one key, a tab and a value per line; lines without a tab are skipped, and a
+            // repeated key throws here.
             var strings = input.Split('\n');
 
             var stringsList = new Dictionary<string, string>();
             for (var i = 0; i < strings.Length; i++) {
                 var key = strings[i].Split('\t');
+                if (key.Length < 2)
+                    continue;
                 var split = key[0].Split('.');
                 stringsList.Add(key[0], key[1]);
             }

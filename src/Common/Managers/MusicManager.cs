@@ -215,6 +215,7 @@ namespace Common.Managers
         {
             musicEnabled = PlayerPrefs.GetInt(PREF_KEY + "music", 1) == 1;
             soundEnabled = PlayerPrefs.GetInt(PREF_KEY + "sound", 1) == 1;
+            soundSource.volume = soundEnabled ? 1f : 0f;
         }
 
         private IEnumerator SwapMusic()

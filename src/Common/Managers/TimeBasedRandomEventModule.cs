@@ -1,7 +1,6 @@
 using Common;
 using Common.Model;
 using Common.Managers;
-using Common.Tracking;
 using UnityEngine;
 
 namespace Common.Managers
