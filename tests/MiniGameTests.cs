@@ -117,7 +117,7 @@ public class MiniGameTests : SceneTest
     }
 
     [Fact]
-    public void ThePlayButtonReadsTheShippedTranslation()
+    public void ThePlayButtonReadsItsTranslation()
     {
         WriteData("Resources/translations.txt", "minigame.tutorial.button.play\tGo\n");
         GameObject game = ShowMiniGame(1);

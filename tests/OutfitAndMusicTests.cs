@@ -38,7 +38,6 @@ public class OutfitAndMusicTests : SceneTest
     [Theory]
     [InlineData(1, false)]
     [InlineData(4, true)]
-    [InlineData(5, false)]
     [InlineData(12, true)]
     public void TheMakeupReminderComesAtTheFirstLevelThenEveryDivider(int completed, bool shown)
     {

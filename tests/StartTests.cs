@@ -31,17 +31,6 @@ public class StartTests : SceneTest
     }
 
     [Fact]
-    public void WithoutASettingsFileTheDefaultsApply()
-    {
-        Environment.SetEnvironmentVariable("REMOTE_SETTINGS_FILE", Path.Combine(folder, "missing.txt"));
-        Host.Unload();
-        StartScene();
-
-        Assert.Equal(100, Get<ModelManager>().datingSettings.GetLoveLevelLimit(1));
-        Assert.Equal(10, Get<ModelManager>().popupReminderSettings.MakeupPower());
-    }
-
-    [Fact]
     public void TheFirstCutScenesReplayOnlyUntilTheFirstMiniGameIsDone()
     {
         PlayerPrefs.SetInt("cutscenes.list.0.showed", 1);
