@@ -144,8 +144,9 @@ public static class Scene
         Set(menu, "m_initialScreen", menu.screens[0]);
         GameObject home = menu.screens[(int)MenuManager.MenuStates.home];
         menu.screens[(int)MenuManager.MenuStates.cutscene].AddComponent<PlayMakerFSM>();
-        Child(menu.screens[(int)MenuManager.MenuStates.title], "Logo").AddComponent<TriggerAnimatorAtStart>().triggerName = "Intro";
-        menu.screens[(int)MenuManager.MenuStates.title].transform.GetChild(0).gameObject.AddComponent<Animator>();
+        GameObject logo = Child(menu.screens[(int)MenuManager.MenuStates.title], "Logo");
+        logo.AddComponent<Animator>();
+        logo.AddComponent<TriggerAnimatorAtStart>().triggerName = "Intro";
         GameObject boyfriendName = Child(menu.screens[(int)MenuManager.MenuStates.sms], "BoyfriendName");
         boyfriendName.AddComponent<TextMeshProUGUI>();
         boyfriendName.AddComponent<SetBoyfriendName>().appendOnEnd = ":";

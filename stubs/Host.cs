@@ -133,7 +133,12 @@ namespace UnityEngine
         private static void Forget(Component component)
         {
             components.Remove(component);
-            routines.RemoveAll(r => r.owner == component);
+            StopRoutines(component);
+        }
+
+        internal static void StopRoutines(Component owner)
+        {
+            routines.RemoveAll(r => r.owner == owner);
         }
 
         internal static void Advance(Coroutine routine)

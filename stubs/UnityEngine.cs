@@ -345,7 +345,7 @@ namespace UnityEngine
                 return;
             isOn = on;
             if (!gameObject.activeInHierarchy)
-                Host.routines.RemoveAll(r => r.owner == this);
+                Host.StopRoutines(this);
             Host.Send(this, on ? "OnEnable" : "OnDisable");
         }
     }
@@ -363,7 +363,7 @@ namespace UnityEngine
 
         public void StopAllCoroutines()
         {
-            Host.routines.RemoveAll(r => r.owner == this);
+            Host.StopRoutines(this);
         }
     }
 
