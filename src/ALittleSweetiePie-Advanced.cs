@@ -487,10 +487,11 @@ public class InjectPrefabAdvanced : MonoBehaviour
     {
         if (this.transform.childCount > 0)
         {
-            // Removes every existing child so repeated injections never stack clones.
-            foreach (Transform child in transform)
+            // Removes every existing child so repeated injections never stack clones; from the
+            // last, as DestroyImmediate in the editor takes a child out of the list at once.
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                Common.Utils.Misc.ContextIndependendDestroy(child.gameObject);
+                Common.Utils.Misc.ContextIndependendDestroy(transform.GetChild(i).gameObject);
             }
         }
 

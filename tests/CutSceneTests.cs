@@ -51,11 +51,15 @@ public class CutSceneTests : SceneTest
     public void FinishCutSceneFollowsItsRoute(int scene, string screen, int nextScene)
     {
         CutScenesManager cutScenes = Get<CutScenesManager>();
+        // The finished scene's home object is enabled, not that of the scene it leads to.
+        cutScenes.cutScenesList[nextScene].enableObject = CutScene.EnableHomeObject.DOG;
+        cutScenes.cutScenesList[scene].enableObject = CutScene.EnableHomeObject.BOY;
         cutScenes.ChooseCutSceneNo(scene);
         cutScenes.FinishCutScene();
 
         Assert.Equal(screen, TopScreen<MenuManager>());
         Assert.Same(cutScenes.cutScenesList[nextScene].cutScenePrefab, cutScenes.GetCutScenePrefab());
+        Assert.True(Get<GameProgressManager>().homeBoy.activeSelf);
     }
 
     [Fact]

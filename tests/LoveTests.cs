@@ -72,6 +72,12 @@ public class LoveTests : SceneTest
         Assert.Equal(10, progress.loveProgress);
         Assert.Same(Get<CutScenesManager>().cutScenesList[7].cutScenePrefab, Get<CutScenesManager>().GetCutScenePrefab());
 
+        // The top level stays the top level.
+        progress.level = 4;
+        progress.loveProgress = 1000;
+        progress.CheckLoveProgress();
+        Assert.Equal(4, progress.level);
+
         progress.EnableDog();
         Assert.True(progress.homeDog.activeSelf);
         Assert.False(progress.homeBoy.activeSelf);

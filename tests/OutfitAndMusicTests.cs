@@ -82,13 +82,14 @@ public class OutfitAndMusicTests : SceneTest
         Frames(1.1f);
         Assert.Equal(0.7f, music.musicSource.volume);
 
+        // Music turned off while a change fades out: the queued clip waits for music on.
+        music.PlayMusic(music.interfaceMusicClip);
         music.ChangeMusic();
         Frames(0.3f);
         Assert.False(music.musicSource.isPlaying);
-        music.PlayMusic(music.interfaceMusicClip);
-        Assert.Equal("date", music.musicSource.clip.name);
         music.ChangeMusic();
         Assert.True(music.musicSource.isPlaying);
+        Assert.Equal("interface", music.musicSource.clip.name);
 
         music.PlayButtonClick();
         Assert.Equal(1f, music.soundSource.volume);
@@ -112,6 +113,8 @@ public class OutfitAndMusicTests : SceneTest
         Restart();
         Assert.Equal(1f, Get<MusicManager>().soundSource.volume);
         Assert.False(Get<MusicManager>().musicEnabled);
-        Assert.Null(Get<MusicManager>().musicSource.clip);
+        Assert.False(Get<MusicManager>().musicSource.isPlaying);
+        Get<MusicManager>().ChangeMusic();
+        Assert.Equal("interface", Get<MusicManager>().musicSource.clip.name);
     }
 }

@@ -191,6 +191,8 @@ namespace Common.Managers
         public void FinishCutScene()
         {
             cutScenesList[currentCutSceneIndex].showed = true;
+            // A route below may choose the next scene, so the home object is read from this one.
+            CutScene finishedCutScene = currentCutScene;
 
             if (currentCutScene.playAfter == MenuManager.MenuStates.miniGame)
             {
@@ -218,15 +220,15 @@ namespace Common.Managers
                 menuManager.GoToStateNo((int)currentCutScene.playAfter);
             }
 
-            if (currentCutScene.enableObject == CutScene.EnableHomeObject.BOY)
+            if (finishedCutScene.enableObject == CutScene.EnableHomeObject.BOY)
             {
                 gameProgressManager.EnableBoy();
             }
-            if (currentCutScene.enableObject == CutScene.EnableHomeObject.DOG)
+            if (finishedCutScene.enableObject == CutScene.EnableHomeObject.DOG)
             {
                 gameProgressManager.EnableDog();
             }
-            if (currentCutScene.enableObject == CutScene.EnableHomeObject.BABY)
+            if (finishedCutScene.enableObject == CutScene.EnableHomeObject.BABY)
             {
                 gameProgressManager.EnableBaby();
             }
@@ -323,7 +325,7 @@ namespace Common.Managers
                 if (entry.Length < 2)
                     continue;
 
-                dict.Add(entry[0], entry[1]);
+                dict.Add(entry[0], entry[1].TrimEnd('\r'));
             }
 
             for (int i = 0; i < cutScenesList.Length; i++)

@@ -222,7 +222,8 @@ namespace Common.Managers
         /// </summary>
         public void CheckLoveProgress()
         {
-            if (loveProgress >= loveMax[level])
+            // As in AddLove, level 4 is the top.
+            if (level < 4 && loveProgress >= loveMax[level])
             {
                 loveProgress -= loveMax[level];
                 level++;

@@ -317,7 +317,7 @@ namespace Common.Managers {
                 if (key.Length < 2)
                     continue;
                 var split = key[0].Split('.');
-                stringsList.Add(key[0], key[1]);
+                stringsList.Add(key[0], key[1].TrimEnd('\r'));
             }
 
             for (var i = 0; i < miniGamesList.Length; ++i) {

@@ -166,6 +166,11 @@ namespace Common.Managers
                     }
                 }
             }
+            else
+            {
+                // With music off the clip only waits on the source, for PlayCurrentMusic.
+                musicSource.clip = clip;
+            }
         }
 
         public void PlayCurrentMusic(float fadeIn = 1f)
@@ -181,6 +186,13 @@ namespace Common.Managers
         public void StopMusic(float fadeOut = 0.2f)
         {
             this.fadeOut = fadeOut;
+
+            // A clip queued by PlayMusic is not started after the stop; it waits on the source.
+            if (nextClip != null)
+            {
+                musicSource.clip = nextClip;
+                nextClip = null;
+            }
 
             status = MusicStatus.FadingOut;
             fadeStart = Time.time;
