@@ -5,7 +5,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 
-#region MiniGame SCRUbHER
+#region MiniGame UI
 
 public class SuccessController : MonoBehaviour
 {
@@ -17,8 +17,8 @@ public class SuccessController : MonoBehaviour
     public Animator boyDialogueAnimator;
     public TextMeshProUGUI boyDialogueText;
 
-    private Animator girlDialogueAnimator2;
-    private Animator boyDialogueAnimator2;
+    private Animator girlTalkAnimator;
+    private Animator boyTalkAnimator;
 
     private TranslateTextTMPro girlDialogueTranslateText;
     private TranslateTextTMPro boyDialogueTranslateText;
@@ -36,16 +36,16 @@ public class SuccessController : MonoBehaviour
     {
         girlDialogueAnimator.Play("Show");
 
-        if (girlDialogueAnimator2 != null)
-            girlDialogueAnimator2.SetBool("Talk",true);
+        if (girlTalkAnimator != null)
+            girlTalkAnimator.SetBool("Talk",true);
     }
 
     public void GirlDialogueHide()
     {
         girlDialogueAnimator.Play("Hide");
 
-        if (girlDialogueAnimator2 != null)
-            girlDialogueAnimator2.SetBool("Talk", false);
+        if (girlTalkAnimator != null)
+            girlTalkAnimator.SetBool("Talk", false);
     }
 
     public void SetBoyDialogueText(string text)
@@ -58,16 +58,16 @@ public class SuccessController : MonoBehaviour
     {
         boyDialogueAnimator.Play("Show");
 
-        if (boyDialogueAnimator2 != null)
-            boyDialogueAnimator2.SetBool("Talk", true);
+        if (boyTalkAnimator != null)
+            boyTalkAnimator.SetBool("Talk", true);
     }
 
     public void BoyDialogueHide()
     {
         boyDialogueAnimator.Play("Hide");
 
-        if (boyDialogueAnimator2 != null)
-            boyDialogueAnimator2.SetBool("Talk", false);
+        if (boyTalkAnimator != null)
+            boyTalkAnimator.SetBool("Talk", false);
     }
 
     void Start()
@@ -78,9 +78,9 @@ public class SuccessController : MonoBehaviour
         boyAnimator = transform.GetComponentInParent<MiniGameController>().boyfriendAnimator;
 
         if(boyAnimator != null)
-            boyDialogueAnimator2 = boyAnimator.transform.parent.GetComponent<Animator>();
+            boyTalkAnimator = boyAnimator.transform.parent.GetComponent<Animator>();
         if (girlAnimator != null)
-            girlDialogueAnimator2 = girlAnimator.transform.parent.GetComponent<Animator>();
+            girlTalkAnimator = girlAnimator.transform.parent.GetComponent<Animator>();
 
         girlDialogueTranslateText = girlDialogueText.GetComponent<TranslateTextTMPro>();
 
@@ -292,7 +292,7 @@ public class CustomToggle : MonoBehaviour
 }
 #endregion
 
-#region CutScenes &I; Changers
+#region CutScenes & Animation
 
 public class CutSceneAnimator : MonoBehaviour
 {
@@ -495,7 +495,7 @@ public class InjectPrefabAdvanced : MonoBehaviour
             }
         }
 
-        GameObject clone = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject clone = Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
         var animator = clone.GetComponent<Animator>();
 
@@ -773,7 +773,7 @@ public class RandomizeAndDropFood : MonoBehaviour
         {
             // The copy is made under the original parent first, then moved into the drop parent;
             // the original is hidden and stays ready to reuse.
-            GameObject newFoodDrop = Instantiate(currentFood.gameObject, currentFood.parent) as GameObject;
+            GameObject newFoodDrop = Instantiate(currentFood.gameObject, currentFood.parent);
             currentFood.gameObject.SetActive(false);
             newFoodDrop.transform.parent = dropFoodParent;
 
