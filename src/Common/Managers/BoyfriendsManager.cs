@@ -64,18 +64,18 @@ namespace Common.Managers
 
         public void ResetProgress()
         {
-            // These keys must match the literals in Save and Load exactly; the double dot in the
-            // chatbot key is part of the key.
-            PlayerPrefs.DeleteKey("manager.boyfriends.name.current");
-            PlayerPrefs.DeleteKey("manager.boyfriends.index.current");
+            // The same keys as Save and Load; the chatbot key's own leading dot makes a double dot
+            // in the stored key.
+            PlayerPrefs.DeleteKey(PREF_ID + "name.current");
+            PlayerPrefs.DeleteKey(PREF_ID + "index.current");
 
-            PlayerPrefs.DeleteKey("manager.boyfriends.choosed");
+            PlayerPrefs.DeleteKey(PREF_ID + "choosed");
 
-            PlayerPrefs.DeleteKey("manager.boyfriends.body.outfit.index");
-            PlayerPrefs.DeleteKey("manager.boyfriends.shorts.outfit.index");
-            PlayerPrefs.DeleteKey("manager.boyfriends.shoe.outfit.index");
+            PlayerPrefs.DeleteKey(PREF_ID + "body.outfit.index");
+            PlayerPrefs.DeleteKey(PREF_ID + "shorts.outfit.index");
+            PlayerPrefs.DeleteKey(PREF_ID + "shoe.outfit.index");
 
-            PlayerPrefs.DeleteKey("manager.boyfriends..chatbot.history");
+            PlayerPrefs.DeleteKey(PREF_ID + ".chatbot.history");
 
             // Reload so fields fall back to the defaults: index 0, name "sebastian", not chosen,
             // outfits 0, history left unchanged if parsing fails.
@@ -97,35 +97,35 @@ namespace Common.Managers
 
         private void Save()
         {
-            PlayerPrefs.SetString("manager.boyfriends.name.current", choosedBoyfriendName);
-            PlayerPrefs.SetInt("manager.boyfriends.index.current", choosedBoyfriendIndex);
+            PlayerPrefs.SetString(PREF_ID + "name.current", choosedBoyfriendName);
+            PlayerPrefs.SetInt(PREF_ID + "index.current", choosedBoyfriendIndex);
 
             if(choosed)
             {
-                PlayerPrefs.SetInt("manager.boyfriends.choosed", 1);
+                PlayerPrefs.SetInt(PREF_ID + "choosed", 1);
             }
             else
             {
-                PlayerPrefs.SetInt("manager.boyfriends.choosed", 0);
+                PlayerPrefs.SetInt(PREF_ID + "choosed", 0);
             }
 
-            PlayerPrefs.SetInt("manager.boyfriends.body.outfit.index", bodyOutfitIndex);
-            PlayerPrefs.SetInt("manager.boyfriends.shorts.outfit.index", shortsOutfitIndex);
-            PlayerPrefs.SetInt("manager.boyfriends.shoe.outfit.index", shoeOutfitIndex);
+            PlayerPrefs.SetInt(PREF_ID + "body.outfit.index", bodyOutfitIndex);
+            PlayerPrefs.SetInt(PREF_ID + "shorts.outfit.index", shortsOutfitIndex);
+            PlayerPrefs.SetInt(PREF_ID + "shoe.outfit.index", shoeOutfitIndex);
 
             SaveChatbotHistory();
         }
 
         private void Load()
         {
-            choosedBoyfriendName = PlayerPrefs.GetString("manager.boyfriends.name.current", "sebastian");
-            choosedBoyfriendIndex = PlayerPrefs.GetInt("manager.boyfriends.index.current", 0);
+            choosedBoyfriendName = PlayerPrefs.GetString(PREF_ID + "name.current", "sebastian");
+            choosedBoyfriendIndex = PlayerPrefs.GetInt(PREF_ID + "index.current", 0);
 
-            choosed = (PlayerPrefs.GetInt("manager.boyfriends.choosed", 0) == 1);
+            choosed = (PlayerPrefs.GetInt(PREF_ID + "choosed", 0) == 1);
 
-            bodyOutfitIndex = PlayerPrefs.GetInt("manager.boyfriends.body.outfit.index", 0);
-            shortsOutfitIndex = PlayerPrefs.GetInt("manager.boyfriends.shorts.outfit.index", 0);
-            shoeOutfitIndex = PlayerPrefs.GetInt("manager.boyfriends.shoe.outfit.index", 0);
+            bodyOutfitIndex = PlayerPrefs.GetInt(PREF_ID + "body.outfit.index", 0);
+            shortsOutfitIndex = PlayerPrefs.GetInt(PREF_ID + "shorts.outfit.index", 0);
+            shoeOutfitIndex = PlayerPrefs.GetInt(PREF_ID + "shoe.outfit.index", 0);
 
             LoadChatbotHistory();
         }
@@ -140,12 +140,12 @@ namespace Common.Managers
             Debug.Log($"[{nameof(BoyfriendsManager)}]: {chatbotHistory.Count}");
             Debug.Log($"[{nameof(BoyfriendsManager)}]: {history}");
 
-            PlayerPrefs.SetString("manager.boyfriends..chatbot.history", history);
+            PlayerPrefs.SetString(PREF_ID + ".chatbot.history", history);
         }
 
         private void LoadChatbotHistory()
         {
-            string history = PlayerPrefs.GetString("manager.boyfriends..chatbot.history", string.Empty);
+            string history = PlayerPrefs.GetString(PREF_ID + ".chatbot.history", string.Empty);
             Debug.Log($"[{nameof(BoyfriendsManager)}]: {history}");
 
             // A missing key yields an empty string; if parsing it throws, the catch keeps whatever
