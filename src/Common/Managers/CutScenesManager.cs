@@ -409,13 +409,13 @@ namespace Common.Managers
         {
             for (int i = 0; i < cutScenesList.Length; i++)
             {
-                int tmp = 0;
+                int value = 0;
                 if (cutScenesList[i].showed)
-                    tmp = 1;
+                    value = 1;
                 else
-                    tmp = 0;
+                    value = 0;
 
-                PlayerPrefs.SetInt(PREF_KEY + i + ".showed", tmp);
+                PlayerPrefs.SetInt(PREF_KEY + i + ".showed", value);
             }
         }
     }

@@ -309,15 +309,14 @@ namespace Common.Managers {
         void UpdateTextsFromString(string input) {
             // Expects one key, a tab and a value per line; lines without a tab are skipped, and a
             // repeated key throws here.
-            var strings = input.Split('\n');
+            var lines = input.Split('\n');
 
-            var stringsList = new Dictionary<string, string>();
-            for (var i = 0; i < strings.Length; i++) {
-                var key = strings[i].Split('\t');
-                if (key.Length < 2)
+            var texts = new Dictionary<string, string>();
+            for (var i = 0; i < lines.Length; i++) {
+                var entry = lines[i].Split('\t');
+                if (entry.Length < 2)
                     continue;
-                var split = key[0].Split('.');
-                stringsList.Add(key[0], key[1].TrimEnd('\r'));
+                texts.Add(entry[0], entry[1].TrimEnd('\r'));
             }
 
             for (var i = 0; i < miniGamesList.Length; ++i) {
@@ -327,7 +326,7 @@ namespace Common.Managers {
                     var gameTutorialID = "minigame." + i + ".tutorial";
                     miniGamesList[i].tutorialTranslationID = gameTutorialID;
                     // A missing key leaves the translation ID set but keeps the old text.
-                    miniGamesList[i].tutorialDescription = stringsList[gameTutorialID];
+                    miniGamesList[i].tutorialDescription = texts[gameTutorialID];
                 } catch {
                     Debug.LogWarning("Couldn't find key: minigame." + i + ".tutorial in mini_games_manager.txt");
                 }
@@ -337,7 +336,7 @@ namespace Common.Managers {
 
                     var gameTitleID = "minigame." + i + ".title";
                     miniGamesList[i].titleTranslationID = gameTitleID;
-                    miniGamesList[i].miniGameTitle = stringsList[gameTitleID];
+                    miniGamesList[i].miniGameTitle = texts[gameTitleID];
                 } catch {
                     Debug.LogWarning("Couldn't find key: minigame." + i + ".title in mini_games_manager.txt");
                 }
@@ -346,17 +345,17 @@ namespace Common.Managers {
 
         public void ExportTexts() {
             var fileName = "mini_games_manager.txt";
-            var inputPath = Application.dataPath + "/Resources/ExportedTexts/";
+            var outputPath = Application.dataPath + "/Resources/ExportedTexts/";
             var output = GetTextsToExport();
 
-            if (!Directory.Exists(inputPath)) {
-                Directory.CreateDirectory(inputPath);
+            if (!Directory.Exists(outputPath)) {
+                Directory.CreateDirectory(outputPath);
             }
-            if (!File.Exists(inputPath + fileName)) {
-                File.CreateText(inputPath + fileName).Dispose();
+            if (!File.Exists(outputPath + fileName)) {
+                File.CreateText(outputPath + fileName).Dispose();
             }
 
-            File.WriteAllText(inputPath + fileName, output);
+            File.WriteAllText(outputPath + fileName, output);
         }
 
         string GetTextsToExport() {

@@ -215,12 +215,8 @@ namespace Common.Managers
 
         private void Save()
         {
-            int musicInt;
-            musicInt = musicEnabled == true ? 1 : 0;
-            PlayerPrefs.SetInt(PREF_KEY + "music", musicInt);
-
-            musicInt = soundEnabled == true ? 1 : 0;
-            PlayerPrefs.SetInt(PREF_KEY + "sound", musicInt);
+            PlayerPrefs.SetInt(PREF_KEY + "music", musicEnabled ? 1 : 0);
+            PlayerPrefs.SetInt(PREF_KEY + "sound", soundEnabled ? 1 : 0);
         }
 
         private void Load()
