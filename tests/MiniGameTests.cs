@@ -147,7 +147,7 @@ public class MiniGameTests : SceneTest
 
         food.ShowRandomFood();
         food.EatCurrentFood();
-        Assert.Empty(food.foodParent.GetComponentsInChildren<Transform>().Where(t => t != food.foodParent));
+        Assert.DoesNotContain(food.foodParent.GetComponentsInChildren<Transform>(), t => t != food.foodParent);
     }
 
     [Fact]
